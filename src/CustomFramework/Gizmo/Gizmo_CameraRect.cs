@@ -1,0 +1,36 @@
+namespace CustomFramework.Gizmo
+{
+    using UnityEngine;
+
+    public class Gizmo_CameraRect : MonoBehaviour
+    {
+        #region Variables
+
+        [SerializeField]
+        private float _cameraHeight = 10;
+
+        [SerializeField]
+        private Color _cameraColor = Color.yellow;
+
+        #endregion Variables
+
+        private void OnDrawGizmos()
+        {
+            Vector2 screen = new Vector2(Screen.width, Screen.height);
+            float ratio = screen.x / screen.y;
+            float width = ratio * _cameraHeight;
+
+            Vector3 pos = transform.position;
+            Vector3 minMinPos = pos + new Vector3(-width, _cameraHeight, 0);
+            Vector3 maxMinPos = pos + new Vector3(width, _cameraHeight, 0);
+            Vector3 maxMaxPos = pos + new Vector3(width, -_cameraHeight, 0);
+            Vector3 minMaxPos = pos + new Vector3(-width, -_cameraHeight, 0);
+
+            Gizmos.color = _cameraColor;
+            Gizmos.DrawLine(minMinPos, maxMinPos);
+            Gizmos.DrawLine(maxMinPos, maxMaxPos);
+            Gizmos.DrawLine(maxMaxPos, minMaxPos);
+            Gizmos.DrawLine(minMaxPos, minMinPos);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+namespace CustomFramework.Gizmo
+{
+    using UnityEngine;
+
+    public class Gizmo_DistanceMeasurement : MonoBehaviour
+    {
+        #region Variables
+
+        [SerializeField]
+        private Transform _pointA = null;
+
+        [SerializeField]
+        private Transform _pointB = null;
+
+        [SerializeField]
+        private Color _lineColor = Color.red;
+
+        [SerializeField]
+        private Color _labelColor = Color.red;
+
+        [SerializeField]
+        private int _fontSize = 12;
+
+        [SerializeField]
+        private float _speed = 6.5f;
+
+        private GUIStyle _labelStyle;
+
+        #endregion Variables
+
+        private void OnDrawGizmos()
+        {
+            if (!_pointA || !_pointB)
+            {
+                return;
+            }
+
+            Vector3 labelPos = (_pointA.position + _pointB.position) * 0.5f;
+
+            if (_labelStyle == null)
+            {
+                _labelStyle = new GUIStyle();
+            }
+
+            Gizmos.color = _lineColor;
+            Gizmos.DrawLine(_pointA.position, _pointB.position);
+        }
+    }
+}

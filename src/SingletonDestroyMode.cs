@@ -1,0 +1,4 @@
+using UnityEngine;
+
+// GENERAL
+public enum SingletonDestroyMode { GameObject, Script, Custom}
