@@ -9,6 +9,11 @@ public static class GizmosUtility
     {
         PushColor(color);
         Gizmos.DrawWireSphere(pos, radius);
+#if UNITY_EDITOR
+        GUIStyle style = new GUIStyle();
+        style.normal.textColor = color;
+        UnityEditor.Handles.Label(pos, title, style);
+#endif
         PopColor();
     }
 

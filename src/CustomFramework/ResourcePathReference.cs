@@ -20,6 +20,7 @@ namespace CustomFramework {
 #if UNITY_EDITOR
             string resourcePath = "", globalPath = "";
             GetResourcePath(obj, ref globalPath, ref resourcePath);
+            _resourcePath = resourcePath;
 #endif
         }
 

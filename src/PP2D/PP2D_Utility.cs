@@ -9,8 +9,9 @@ namespace PP2D {
         }
 
         /// <summary>
-        /// Shifts back half a pixel, rounds, then adds a full pixel. At 16 pixels per unit, x = 0.5
-        /// becomes 0.46875, 7.5 rounds to 8, back to 0.5, plus 0.0625 gives 0.5625.
+        /// Shifts back half a pixel, rounds, then adds the half pixel again, so the result is the
+        /// centre of a pixel. At 16 pixels per unit, x = 0.5 becomes 0.46875, 7.5 rounds to 8, back
+        /// to 0.5, plus 0.03125 gives 0.53125.
         /// </summary>
         public static Vector2 SnapToNeatestPixel(Vector2 pos, float pixelsPerUnit, bool offsetting = true) {
             float pixelSize = 1 / pixelsPerUnit;
@@ -19,7 +20,7 @@ namespace PP2D {
                 offsetToCenter = Vector2.zero;
             }
 
-            Vector2 pixelSnapped = RoundToNearestVector2f(pos - (offsetToCenter * 0.5f), pixelsPerUnit) + offsetToCenter;
+            Vector2 pixelSnapped = RoundToNearestVector2f(pos - (offsetToCenter * 0.5f), pixelsPerUnit) + (offsetToCenter * 0.5f);
             return pixelSnapped;
         }
 

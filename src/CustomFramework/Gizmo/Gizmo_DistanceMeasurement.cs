@@ -44,6 +44,13 @@ namespace CustomFramework.Gizmo
 
             Gizmos.color = _lineColor;
             Gizmos.DrawLine(_pointA.position, _pointB.position);
+
+#if UNITY_EDITOR
+            float distance = Vector3.Distance(_pointA.position, _pointB.position);
+            _labelStyle.normal.textColor = _labelColor;
+            _labelStyle.fontSize = _fontSize;
+            UnityEditor.Handles.Label(labelPos, distance.ToString("0.##") + " (" + (distance / _speed).ToString("0.##") + "s)", _labelStyle);
+#endif
         }
     }
 }

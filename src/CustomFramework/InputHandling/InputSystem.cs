@@ -2,7 +2,6 @@ namespace CustomFramework.InputHandling
 {
     using System.Collections.Generic;
     using CustomFramework.MIDALIO2D;
-    using CustomFramework.Extensions;
     using UnityEngine;
     using System.IO;
 
