@@ -42,9 +42,13 @@ namespace CustomFramework.Tests
 
     public class CustomRemovedManager : GameManager
     {
-        public bool DuplicateRemoved;
+        public static bool DuplicateRemoved;
 
-        protected override void DestroyDuplicate() => DuplicateRemoved = true;
+        protected override void DestroyDuplicate()
+        {
+            DuplicateRemoved = true;
+            Destroy(gameObject);
+        }
     }
 
     public class RecordingSceneSetup : ASceneSetup
@@ -130,7 +134,7 @@ namespace CustomFramework.Tests
             Assert.Same(first, GameManager.Instance);
             Assert.True(byObjectGo == null);
             Assert.True(byScriptGo != null && byScript == null);
-            Assert.True(custom.DuplicateRemoved && custom != null);
+            Assert.True(CustomRemovedManager.DuplicateRemoved && custom == null);
         }
 
         [Fact]

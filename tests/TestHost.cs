@@ -21,11 +21,11 @@ namespace CustomFramework.Tests
 
         public static void NewScene(bool playMode = true)
         {
+            SceneManager.LoadScene("Test", new LoadSceneParameters(LoadSceneMode.Single));
             if (playMode)
                 EngineHost.StartPlayMode();
             else
                 EngineHost.StopPlayMode();
-            SceneManager.LoadScene("Test", new LoadSceneParameters(LoadSceneMode.Single));
             EngineHost.Drawn.Clear();
             Logs.Clear();
         }
