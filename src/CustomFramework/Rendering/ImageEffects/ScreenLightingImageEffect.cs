@@ -46,6 +46,12 @@ namespace CustomFramework.Rendering.ImageEffects
             SetRenderTexture();
         }
 
+        protected override void AssignMaterial()
+        {
+            base.AssignMaterial();
+            SetRenderTexture();
+        }
+
         private void SetAddFactor(float factor)
         {
             _oldAddFactor = factor;
