@@ -150,6 +150,22 @@ namespace CustomFramework.Tests
             Assert.Equal(new[] { bare }, withoutComponent);
         }
 
+        [Fact]
+        public void GenericEvent_LogsAThrowingListenerAndStillCallsTheOthers()
+        {
+            TestHost.NewScene();
+            var fadeEvent = new GenericEvent<int>();
+            var seen = new List<int>();
+            System.Action<int> removed = i => seen.Add(-i);
+            fadeEvent.AddListener(i => throw new System.InvalidOperationException("boom"));
+            fadeEvent.AddListener(seen.Add);
+            fadeEvent.AddListener(removed);
+            fadeEvent.RemoveListener(removed);
+            fadeEvent.InvokeEvent(3);
+            Assert.Equal(new[] { 3 }, seen);
+            Assert.True(TestHost.Logged(LogType.Exception, "boom"));
+        }
+
         private static CanvasGroupFade BuildFade(params (string, object)[] fields)
         {
             GameObject go = new GameObject("Fade");

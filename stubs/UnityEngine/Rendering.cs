@@ -135,10 +135,6 @@ namespace UnityEngine
     {
         internal Dictionary<int, object> Values = new Dictionary<int, object>();
 
-        public bool isEmpty => Values.Count == 0;
-
-        public void Clear() => Values.Clear();
-
         private T Get<T>(int id) => Values.TryGetValue(id, out object value) ? (T)value : default;
 
         public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public class AsyncOperation
     {
-        public bool isDone { get; internal set; }
     }
 }
 
@@ -47,8 +46,6 @@ namespace UnityEngine.SceneManagement
         public bool isLoaded => _data != null && _data.Loaded && SceneManager.Scenes.Contains(_data);
 
         public bool IsValid() => _data != null && SceneManager.Scenes.Contains(_data);
-
-        public GameObject[] GetRootGameObjects() => EngineHost.RootsOf(_data).ToArray();
     }
 
     public static class SceneManager
@@ -75,25 +72,14 @@ namespace UnityEngine.SceneManagement
         {
             SceneData data = new SceneData { Name = sceneName };
             Scenes.Add(data);
-            AsyncOperation operation = new AsyncOperation();
-            _pending.Add(() =>
-            {
-                FinishLoad(data, parameters.loadSceneMode);
-                operation.isDone = true;
-            });
-            return operation;
+            _pending.Add(() => FinishLoad(data, parameters.loadSceneMode));
+            return new AsyncOperation();
         }
 
         public static AsyncOperation UnloadSceneAsync(Scene scene)
         {
-            SceneData data = scene._data;
-            AsyncOperation operation = new AsyncOperation();
-            _pending.Add(() =>
-            {
-                Unload(data);
-                operation.isDone = true;
-            });
-            return operation;
+            _pending.Add(() => Unload(scene._data));
+            return new AsyncOperation();
         }
 
         private static void FinishLoad(SceneData data, LoadSceneMode mode)
