@@ -240,7 +240,6 @@ namespace UnityEngine
         /// </summary>
         internal static bool Send(Object target, string methodName, params object[] args)
         {
-            args = args ?? new object[] { null };
             MethodInfo method = FindMethod(target.GetType(), methodName, args.Length) ?? FindMethod(target.GetType(), methodName, 0);
             if (method == null)
                 return false;
