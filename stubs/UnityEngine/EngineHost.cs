@@ -155,7 +155,7 @@ namespace UnityEngine
 
         internal static IEnumerable<GameObject> RootsOf(SceneData scene)
         {
-            return _gameObjects.Where(go => !go._destroyed && go.transform.parent == null && go._scene == scene && !go._isPrefab).ToArray();
+            return _gameObjects.Where(go => !go._destroyed && go.transform.parent == null && go._scene == scene).ToArray();
         }
 
         private static bool ShouldReceive(MonoBehaviour mb)
