@@ -175,7 +175,7 @@ public class GenericSerializedField
         }
 
         Debug.Log("Conversion of " + input + " into float failed in GenericSerializedField");
-        return 0;
+        return 0f;
     }
     
     private static object ConvertInt(string input)

@@ -14,9 +14,9 @@ public class KeepCamSize : MonoBehaviour
             myCam = GetComponent<Camera>();
         }
 
-        if (!trackedCam)
+        if (!trackedCam && transform.parent)
         {
-            trackedCam = GetComponentInParent<Camera>();
+            trackedCam = transform.parent.GetComponentInParent<Camera>();
         }
     }
     

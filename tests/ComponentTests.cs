@@ -359,7 +359,11 @@ namespace CustomFramework.Tests
         public void EditModeReset_FillsCameraAndRendererReferences()
         {
             TestHost.NewScene(playMode: false);
-            var keep = new GameObject("Keep").AddComponent<KeepCamSize>();
+            var parentCam = new GameObject("Parent").AddComponent<Camera>();
+            parentCam.orthographicSize = 8;
+            var keepObject = new GameObject("Keep");
+            keepObject.transform.SetParent(parentCam.transform);
+            var keep = keepObject.AddComponent<KeepCamSize>();
             var gradient = new GameObject("Gradient");
             var renderer = gradient.AddComponent<SpriteRenderer>();
             gradient.AddComponent<SpriteRendererGradientAnimation>();
@@ -367,9 +371,9 @@ namespace CustomFramework.Tests
             var group = fade.AddComponent<CanvasGroup>();
             fade.AddComponent<CanvasGroupFade>().ResetFade();
             Assert.Equal(0f, group.alpha);
-            keep.GetComponent<Camera>().orthographicSize = 3;
+            keep.GetComponent<Camera>().orthographicSize = 5;
             TestHost.Frame();
-            Assert.Equal(3f, keep.GetComponent<Camera>().orthographicSize);
+            Assert.Equal(8f, keep.GetComponent<Camera>().orthographicSize);
         }
     }
 }

@@ -267,9 +267,12 @@ namespace CustomFramework.Tests
             Assert.Equal(0f, intField.TryGetValue<float>());
             Assert.True(TestHost.Logged(LogType.Error, "Conversion in GenericSerializedField failed"));
 
-            var boolField = JsonUtility.FromJson<GenericSerializedField>("{\"_type\":\"bool\",\"_value\":\"yes\"}");
-            Assert.Equal(false, boolField.GetValue());
-            Assert.True(TestHost.Logged(LogType.Log, "Conversion of yes into bool failed"));
+            TestHost.Logs.Clear();
+            var floatField = JsonUtility.FromJson<GenericSerializedField>("{\"_type\":\"float\",\"_value\":\"fast\"}");
+            Assert.Equal(0f, floatField.GetValue());
+            Assert.Equal(0f, floatField.TryGetValue<float>());
+            Assert.True(TestHost.Logged(LogType.Log, "Conversion of fast into float failed"));
+            Assert.False(TestHost.Logged(LogType.Error, "Conversion in GenericSerializedField failed"));
             Assert.Equal("yes", JsonUtility.FromJson<GenericSerializedField>("{\"_type\":\"string\",\"_value\":\"yes\"}").TryGetValue<string>());
             Assert.Null(new GenericSerializedField().GetValue());
 

@@ -52,6 +52,7 @@ namespace CustomFramework.Tests
             var lightMult = new GameObject("LightMult").AddComponent<Camera>();
             lightMult.targetTexture = new RenderTexture(4, 2, 0, RenderTextureFormat.ARGB32);
             var lighting = Effect<ScreenLightingImageEffect>("Lighting", 6, ("_lightAddCam", lightAdd), ("_lightMultCam", lightMult));
+            var unlit = Effect<ScreenLightingImageEffect>("Unlit", 0, ("_lightAddCam", lightAdd));
 
             GameObject camObject = new GameObject("Camera");
             camObject.SetActive(false);
@@ -61,7 +62,7 @@ namespace CustomFramework.Tests
             camObject.transform.position = new Vector3(1, 2, -10);
             var handler = camObject.AddComponent<ImageEffectCameraHandler>();
             EngineHost.SetField(handler, "_camera", camera);
-            EngineHost.SetField(handler, "_imageEffects", new List<AImageEffect> { late, lighting, gone, off, lut, early, dizzy, rain });
+            EngineHost.SetField(handler, "_imageEffects", new List<AImageEffect> { late, lighting, unlit, gone, off, lut, early, dizzy, rain });
             camObject.SetActive(true);
             TestHost.Frame();
             Object.DestroyImmediate(gone.gameObject);
@@ -83,6 +84,7 @@ namespace CustomFramework.Tests
             float perlin = dizzy.UsedMaterial.GetFloat("_PerlinValue");
             Assert.Equal(((1 - perlin) * 0.0175f, 0.5f), (dizzy.UsedMaterial.GetFloat("_Offset"), dizzy.UsedMaterial.GetFloat("_EffectPercent")));
             Assert.Equal(new Vector4(Mathf.Sin(Time.time), Mathf.Cos(Time.time), 0, 0), dizzy.UsedMaterial.GetVector("_GhostDir"));
+            Assert.Equal(0.5f, lut.UsedMaterial.GetFloat("_LutPercent"));
             Assert.NotNull(lut.UsedMaterial.GetTexture("_ColorLut"));
             Assert.Same(lightAdd.targetTexture, lighting.UsedMaterial.GetTexture("_AddTex"));
             Assert.Same(lightMult.targetTexture, lighting.UsedMaterial.GetTexture("_MultTex"));

@@ -18,6 +18,10 @@ namespace CustomFramework.Rendering.ImageEffects
         {
             base.AssignMaterial();
             SetTexture(_lutTexture3D, true);
+            if (_usedMaterial)
+            {
+                _usedMaterial.SetFloat("_LutPercent", _percent);
+            }
         }
 
         protected override bool BeforeApplyImageEffect(ImageEffectCameraHandler targetCam, Material usedMaterial, RenderTexture src, RenderTexture dest)

@@ -49,7 +49,10 @@ namespace CustomFramework.Rendering.ImageEffects
         protected override void AssignMaterial()
         {
             base.AssignMaterial();
-            SetRenderTexture();
+            if (_lightMultCam != null && _lightAddCam != null)
+            {
+                SetRenderTexture();
+            }
         }
 
         private void SetAddFactor(float factor)
