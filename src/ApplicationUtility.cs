@@ -31,6 +31,7 @@ public static class ApplicationUtility
     /// </summary>
     public static string GetDataPathNoAssets()
     {
-        return Application.dataPath.Replace("Assets", "");
+        string dataPath = Application.dataPath;
+        return dataPath.EndsWith("Assets") ? dataPath.Substring(0, dataPath.Length - "Assets".Length) : dataPath;
     }
 }

@@ -52,7 +52,9 @@ public class CamToTexture : MonoBehaviour
             _cam.targetTexture = null;
             _renderTexture.Release();
             _renderTexture.Release();
-            Destroy(_renderTexture);
+            // Destroy is refused in edit mode, where this component also runs.
+            if (Application.isPlaying) Destroy(_renderTexture);
+            else DestroyImmediate(_renderTexture);
         }
     }
 

@@ -79,6 +79,7 @@ public class CanvasGroupFade : MonoBehaviour {
     private void OnEnable() {
         if (_onEnable) {
             _isRunning = true;
+            _curTime = 0f;
         }
 
         if (_isRndTime) {

@@ -168,8 +168,8 @@ public class GenericSerializedField
 
     private static object ConvertFloat(string input)
     {
-        // Parsing uses the current culture, so decimal separators depend on the locale.
-        if (float.TryParse(input, out var res))
+        // Parsing uses the invariant culture, so the stored text reads the same in every locale.
+        if (float.TryParse(input, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var res))
         {
             return res;
         }

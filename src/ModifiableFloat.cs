@@ -99,7 +99,7 @@ public class ModifiableFloat : ISerializationCallbackReceiver {
 
     /// <summary>
     /// Returns null only for a mode with no dictionary. Ids start at START_ID and increase, and are
-    /// reused only after Init.
+    /// never reused, not even after Init.
     /// </summary>
     public Modifier AddNewModifier(float value, Mode mode) {
         var collection = GetCollection(mode);
@@ -187,7 +187,9 @@ public class ModifiableFloat : ISerializationCallbackReceiver {
     private void Clear() {
         _addModifier.Clear();
         _multModifier.Clear();
-        _nextModifierId = START_ID;
+        // A deserialized instance starts at INVALID_ID; later ids stay unused so old handles match nothing.
+        _nextModifierId = System.Math.Max(_nextModifierId, START_ID);
+        _modifierCount = 0;
     }
 
     private Dictionary<uint, float> GetCollection(Mode mode) {

@@ -32,8 +32,7 @@ public static class RandUtility {
     }
 
     public static bool GetRandWeightedWhere<T>(this List<T> elements, ref T result, float chance, System.Predicate<T> predicate) where T : IRandWeighted {
-        // The filtered list gets no new weights. Its cumulative values still come from the full
-        // list, so a high roll can miss every element.
+        // The filtered list gets its own weights for the pick, then the full list gets its own back.
         var toCheck = elements.FindAll(predicate);
 
         if (toCheck.Count == 0) { 
@@ -41,7 +40,10 @@ public static class RandUtility {
             return false;
         }
             
-        return GetRandWeighted(toCheck, ref result, chance);
+        toCheck.CalcWeights();
+        bool found = GetRandWeighted(toCheck, ref result, chance);
+        elements.CalcWeights();
+        return found;
     }
 
     /// <summary>

@@ -18,6 +18,7 @@ public class SMB_LogMessage : StateMachineBehaviour
                 Debug.LogError(_msg, this);
                 break;
             case LogType.Assert:
+                Debug.LogAssertion(_msg, this);
                 break;
             case LogType.Warning:
                 Debug.LogWarning(_msg, this);

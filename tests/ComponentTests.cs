@@ -212,10 +212,16 @@ namespace CustomFramework.Tests
 
             CanvasGroupFade destroyed = BuildFade(("_destroyOnEnd", true));
             CanvasGroupFade looped = BuildFade(("_isLooped", true), ("_isRndTime", true), ("_minTime", 4f), ("_maxTime", 4f));
+            CanvasGroupFade onEnable = BuildFade(("_onAwake", false), ("_onEnable", true));
             for (int i = 0; i < 4; i++)
                 TestHost.Frame(0.25f);
             Assert.True(destroyed == null);
             Assert.Equal((0.25f, true), (looped.GetComponent<CanvasGroup>().alpha, looped.IsRunning));
+
+            onEnable.gameObject.SetActive(false);
+            onEnable.gameObject.SetActive(true);
+            TestHost.Frame(0.25f);
+            Assert.Equal((0.25f, true), (onEnable.GetComponent<CanvasGroup>().alpha, onEnable.IsRunning));
         }
 
         private static (SpriteRendererGradientAnimation, SpriteRenderer) BuildGradient(SpriteRendererGradientAnimation.EMode mode, SpriteRendererGradientAnimation.EEndMode endMode, bool overrideColor, GameObject endTarget = null)

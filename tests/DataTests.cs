@@ -24,6 +24,18 @@ namespace CustomFramework.Tests
         public void AfterLoading(string basePath, string fileName, string fullPath) => LoadedFrom = fullPath;
     }
 
+    [Serializable]
+    public class OtherData : ILoadableClass
+    {
+        public static int Created;
+
+        [System.Runtime.Serialization.OnDeserializing]
+        private void OnDeserializing(System.Runtime.Serialization.StreamingContext context) => Created++;
+
+        public void BeforeSaving(string basePath, string fileName, string fullPath) { }
+        public void AfterLoading(string basePath, string fileName, string fullPath) { }
+    }
+
     public class FieldsBase : MonoBehaviour
     {
         public int A;
@@ -83,7 +95,8 @@ namespace CustomFramework.Tests
 
             EngineHost.PressKey(KeyCode.LeftShift);
             TestHost.Frame();
-            Assert.False(InputSystem.IsActionClicked("Jump"));
+            Assert.False(InputSystem.IsActionClicked(Action("Jump")));
+            Assert.Single(clicked);
             Assert.True(InputSystem.IsActionPressed(Action("Jump")));
             Assert.True(InputSystem.IsActionPressed("Sprint"));
 
@@ -248,6 +261,10 @@ namespace CustomFramework.Tests
             Assert.Null(data);
             Assert.False(File.Exists(path));
             Assert.Contains(TestHost.Logs, l => l.Type == LogType.Error);
+
+            new BinaryClassLoader().SaveFile(new OtherData(), dir, "other.dat");
+            Assert.False(new BinaryClassLoader().LoadFile(ref data, dir, "other.dat"));
+            Assert.Equal(0, OtherData.Created);
         }
 
         [Fact]
@@ -273,6 +290,16 @@ namespace CustomFramework.Tests
             Assert.Equal(0f, floatField.TryGetValue<float>());
             Assert.True(TestHost.Logged(LogType.Log, "Conversion of fast into float failed"));
             Assert.False(TestHost.Logged(LogType.Error, "Conversion in GenericSerializedField failed"));
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5f, JsonUtility.FromJson<GenericSerializedField>("{\"_type\":\"float\",\"_value\":\"1.5\"}").GetValue());
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
             Assert.Equal("yes", JsonUtility.FromJson<GenericSerializedField>("{\"_type\":\"string\",\"_value\":\"yes\"}").TryGetValue<string>());
             Assert.Null(new GenericSerializedField().GetValue());
 

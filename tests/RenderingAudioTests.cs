@@ -62,7 +62,7 @@ namespace CustomFramework.Tests
             camObject.transform.position = new Vector3(1, 2, -10);
             var handler = camObject.AddComponent<ImageEffectCameraHandler>();
             EngineHost.SetField(handler, "_camera", camera);
-            EngineHost.SetField(handler, "_imageEffects", new List<AImageEffect> { late, lighting, unlit, gone, off, lut, early, dizzy, rain });
+            EngineHost.SetField(handler, "_imageEffects", new List<AImageEffect> { late, lighting, null, unlit, gone, off, lut, early, dizzy, rain });
             camObject.SetActive(true);
             TestHost.Frame();
             Object.DestroyImmediate(gone.gameObject);
@@ -183,7 +183,7 @@ namespace CustomFramework.Tests
                 EngineHost.SetField(log, "_logType", type);
                 log.OnStateEnter(animator, default, 0);
             }
-            Assert.Equal(new[] { LogType.Log, LogType.Warning, LogType.Error, LogType.Exception }, TestHost.Logs.Where(l => l.Text.Contains("entered")).Select(l => l.Type));
+            Assert.Equal(new[] { LogType.Log, LogType.Warning, LogType.Error, LogType.Exception, LogType.Assert }, TestHost.Logs.Where(l => l.Text.Contains("entered")).Select(l => l.Type));
             var info = ScriptableObject.CreateInstance<SMB_LogStateInfo>();
             EngineHost.SetField(info, "_msg", "state");
             info.OnStateEnter(animator, default, 2);
@@ -247,6 +247,8 @@ namespace CustomFramework.Tests
             var container = ScriptableObject.CreateInstance<AudioContainer>();
             EngineHost.SetField(container, "_clips", new List<AudioContainerElement> { Element(1, 0.3f, clip) });
 
+            // The sound's first step adds the current frame's delta time, which another test may have set.
+            TestHost.Frame();
             ManagedAudio first = pool.Play(null, new Vector3(1, 2, 0), container);
             Assert.True(first.IsPlaying && first.GetAudioSource() != source);
             Assert.Equal((new Vector3(1, 2, 0), "SfxRoot", clip), (first.transform.position, first.transform.parent.name, first.GetAudioSource().clip));

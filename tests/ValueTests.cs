@@ -40,8 +40,11 @@ namespace CustomFramework.Tests
             Assert.False(value.TrySetValue(add, 1));
 
             value.AddNewModifier(5, ModifiableFloat.Mode.Add);
+            Assert.False(value.TrySetValue(add, 1));
             var loaded = JsonUtility.FromJson<ModifiableFloat>(JsonUtility.ToJson(value));
             Assert.Equal((21f, 21f), (loaded.BaseValue, loaded.GetFinalValue()));
+            loaded.Init();
+            Assert.True(ModifiableFloat.Modifier.IsValid(loaded.AddNewModifier(1, ModifiableFloat.Mode.Add)));
         }
 
         [Fact]
@@ -116,7 +119,9 @@ namespace CustomFramework.Tests
 
             Assert.True(elements.GetRandWeightedWhere(ref picked, 0.2f, e => e.Name != "a"));
             Assert.Equal("b", picked.Name);
-            Assert.False(elements.GetRandWeightedWhere(ref picked, 0.9f, e => e.Name == "a"));
+            Assert.True(elements.GetRandWeightedWhere(ref picked, 0.9f, e => e.Name == "a"));
+            Assert.Equal("a", picked.Name);
+            Assert.Equal(new[] { 0.25f, 0.5f, 1f }, elements.Select(e => e.Accum));
             Assert.False(elements.GetRandWeightedWhere(ref picked, 0.2f, e => false));
             Assert.True(TestHost.Logged(LogType.Warning, "Filtering removed all elements"));
 

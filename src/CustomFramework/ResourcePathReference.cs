@@ -37,9 +37,10 @@ namespace CustomFramework {
             resourcePath = "";
 
             globalPath = AssetDatabase.GetAssetPath(obj);
-            int exStardex = globalPath.IndexOf("Resources/") + "Resources/".Length;
-            int exEndIndex = globalPath.LastIndexOf(".") - exStardex;
-            resourcePath = globalPath.Substring(exStardex, exEndIndex);
+            int exStardex = globalPath.IndexOf("Resources/");
+            if (exStardex >= 0) {
+                resourcePath = System.IO.Path.ChangeExtension(globalPath.Substring(exStardex + "Resources/".Length), null);
+            }
 #endif
         }
         #endregion

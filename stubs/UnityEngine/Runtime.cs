@@ -75,6 +75,8 @@ namespace UnityEngine
 
         public static void LogError(object message, Object context = null) => Write(message, LogType.Error);
 
+        public static void LogAssertion(object message, Object context = null) => Write(message, LogType.Assert);
+
         public static void LogException(Exception exception, Object context = null)
         {
             Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace);

@@ -77,7 +77,9 @@ namespace CustomFramework.Audio
                 manAudio.gameObject.SetActive(true);
             }
 
-            // Unity's overloaded null test also treats destroyed objects as missing.
+            // An instance left without a clip goes back to the pool. Unity's overloaded null test also
+            // treats destroyed objects as missing.
+            if (manAudio && (!manAudio.GetAudioSource() || !manAudio.GetAudioSource().clip)) OnSoundFinished(manAudio);
             if (!manAudio || !manAudio.GetAudioSource() || !manAudio.GetAudioSource().clip) return null;
 
             // Sounds that follow a parent are not reparented; only loose sounds go under the

@@ -157,13 +157,13 @@ namespace CustomFramework.Audio
         {
             float deathTime = 0f;
 
-            // A DeathFadingTime of 0 still runs one frame; the clamp covers the division by zero.
+            // A DeathFadingTime of 0 still runs one frame, at the end of the fade.
             while(deathTime <= _audio.DeathFadingTime)
             {
                 if (_followTransform)
                     transform.position = _followTransform.position + offset;
 
-                float t = Mathf.Clamp01(deathTime / _audio.DeathFadingTime);
+                float t = _audio.DeathFadingTime > 0f ? Mathf.Clamp01(deathTime / _audio.DeathFadingTime) : 1f;
                 _audioSource.volume = _baseVolume * _audio.GetDeathVolume(t);
                 deathTime += Time.deltaTime;
                 yield return new WaitForEndOfFrame();

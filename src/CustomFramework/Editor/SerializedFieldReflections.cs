@@ -40,6 +40,7 @@ namespace CustomFramework.Editor {
             if(baseType != null && BaseTypeFieldSkips.Contains(baseType) == false) {
                 GetSerializedFieldsWithAttribute(baseType, ref fieldInfos, attributeType);
             }
+            int levelStart = fieldInfos.Count;
 
             foreach (FieldInfo field in t.GetFields(TARGET_FIELD_FLAGS)) {
 
@@ -56,12 +57,11 @@ namespace CustomFramework.Editor {
 
             }
 
-            // The sort covers the whole list, base-class fields included, at every level of the
-            // recursion.
-            fieldInfos.Sort((x, y) => {
+            // The sort covers only this level's fields, so the base-class fields stay in front.
+            fieldInfos.Sort(levelStart, fieldInfos.Count - levelStart, Comparer<FieldInfo>.Create((x, y) => {
                 // Sort by field creation date rather than by alphabeticall since we already did that once for each inheriting structure.
                 return x.MetadataToken.CompareTo(y.MetadataToken);
-            });
+            }));
         }
 
         /// <returns><see langword="true"/> if field is serialized by Unity</returns>

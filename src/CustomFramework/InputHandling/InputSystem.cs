@@ -41,8 +41,12 @@ namespace CustomFramework.InputHandling
                 Debug.LogError("InputAction passed to InputSystem was null. Please fix!");
                 return false;
             }
-            InputEventClicked.InvokeEvent(action, null);
-            return IsActionClicked(action.ActionName);
+            bool isClicked = IsActionClicked(action.ActionName);
+            if (isClicked)
+            {
+                InputEventClicked.InvokeEvent(action, null);
+            }
+            return isClicked;
         }
 
         public static bool IsActionPressed(InputAction action)
@@ -52,8 +56,12 @@ namespace CustomFramework.InputHandling
                 Debug.LogError("InputAction passed to InputSystem was null. Please fix!");
                 return false;
             }
-            InputEventPressed.InvokeEvent(action, null);
-            return IsActionPressed(action.ActionName);
+            bool isPressed = IsActionPressed(action.ActionName);
+            if (isPressed)
+            {
+                InputEventPressed.InvokeEvent(action, null);
+            }
+            return isPressed;
         }
 
         public static bool IsActionReleased(InputAction action)
@@ -63,30 +71,34 @@ namespace CustomFramework.InputHandling
                 Debug.LogError("InputAction passed to InputSystem was null. Please fix!");
                 return false;
             }
-            InputEventReleased.InvokeEvent(action, null);
-            return IsActionReleased(action.ActionName);
+            bool isReleased = IsActionReleased(action.ActionName);
+            if (isReleased)
+            {
+                InputEventReleased.InvokeEvent(action, null);
+            }
+            return isReleased;
         }
 
         public static bool IsActionClicked(string actionName)
         {
-            return _activeGroup.IsActionClicked(actionName);
+            return _activeGroup != null && _activeGroup.IsActionClicked(actionName);
         }
 
         public static bool IsActionPressed(string actionName)
         {
-            return _activeGroup.IsActionPressed(actionName);
+            return _activeGroup != null && _activeGroup.IsActionPressed(actionName);
         }
 
         public static bool IsActionReleased(string actionName)
         {
-            return _activeGroup.IsActionReleased(actionName);
+            return _activeGroup != null && _activeGroup.IsActionReleased(actionName);
         }
 
         public static void LoadCurrentGroupFromFile(string groupName, bool forceReload)
         {
-            if(_activeGroup.GroupName != groupName | forceReload)
+            if(_activeGroup?.GroupName != groupName | forceReload)
             {
-                _activeGroup = LoadGroupFromStreamingAssets(groupName);
+                _activeGroup = LoadGroupFromStreamingAssets(groupName) ?? _activeGroup;
             }
         }
 

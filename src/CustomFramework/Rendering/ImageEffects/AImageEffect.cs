@@ -37,12 +37,31 @@ namespace CustomFramework.Rendering.ImageEffects
             {
                 if (_instantiateMaterial)
                 {
+                    DestroyUsedMaterial();
                     _usedMaterial = Instantiate(_materialPrefab);
                 }
                 else
                 {
                     _usedMaterial = _materialPrefab;
                 }
+            }
+        }
+
+        protected virtual void OnDestroy()
+        {
+            DestroyUsedMaterial();
+        }
+
+        /// <summary>
+        /// Destroys an instantiated material; Destroy is refused in edit mode, where some effects
+        /// also run.
+        /// </summary>
+        private void DestroyUsedMaterial()
+        {
+            if (_usedMaterial && _usedMaterial != _materialPrefab)
+            {
+                if (Application.isPlaying) Destroy(_usedMaterial);
+                else DestroyImmediate(_usedMaterial);
             }
         }
 

@@ -111,7 +111,8 @@ namespace CustomFramework.Rendering.ImageEffects
 
         private void Sort()
         {
-            _imageEffects.Sort((x, y) => x.EffectOrder.CompareTo(y.EffectOrder));
+            // Empty slots go last; OnRenderImage removes them.
+            _imageEffects.Sort((x, y) => x == null || y == null ? (x == null).CompareTo(y == null) : x.EffectOrder.CompareTo(y.EffectOrder));
         }
 
         private void DestroyRenderTexture()

@@ -43,7 +43,10 @@ namespace CustomFramework.Rendering.ImageEffects
 
         void Awake()
         {
-            SetRenderTexture();
+            if (_lightMultCam != null && _lightAddCam != null)
+            {
+                SetRenderTexture();
+            }
         }
 
         protected override void AssignMaterial()
@@ -68,7 +71,10 @@ namespace CustomFramework.Rendering.ImageEffects
         public void SetShadowColor(Color color)
         {
             _shadowColor = color;
-            _lightMultCam.backgroundColor = color;
+            if (_lightMultCam != null)
+            {
+                _lightMultCam.backgroundColor = color;
+            }
         }
 
         public Color GetShadowColor()
