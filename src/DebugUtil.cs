@@ -4,8 +4,8 @@ public static class DebugUtil
 {
     public static void DrawDebugRect(Rect rect, Color color)
     {
-        // 0.0166666675 is 1/60, so the rect lasts about one frame at 60 fps.
-        DrawDebugRect(rect.min, rect.max, color, 0.0166666675f, false);
+        // The rect lasts about one frame at the target frame rate.
+        DrawDebugRect(rect.min, rect.max, color, 1f / FrameFloat.TARGET_FRAME_RATE, false);
     }
     
     public static void DrawDebugRect(Rect rect, Color color, float duration)

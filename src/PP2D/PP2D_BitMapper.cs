@@ -16,7 +16,7 @@ namespace PP2D {
             B5, B5|B7, B5|B7|B3, B5|B3,
             B5|B1, B5|B7|B1, B5|B7|B3|B1, B5|B3|B1,
             B1, B7|B1, B7|B3|B1, B3|B1,
-            0, B7, B7|B3, B3
+            B0, B7, B7|B3, B3
         };
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace PP2D {
             B8|B7|B6|B5|B4|B3|B2|B1, 
             B5|B4|B3|B2|B1, 
             B7|B5|B1, 
-            0,            
+            B0,            
             
             B5|B3|B1, 
             B7|B5|B4|B3|B2|B1, 

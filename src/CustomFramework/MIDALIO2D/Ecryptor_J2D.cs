@@ -14,7 +14,7 @@ namespace CustomFramework.MIDALIO2D
 
         public static void DecryptFile(string readPath, string resultPath)
         {
-            EncryptDecryptFile(readPath, resultPath, (-1));
+            EncryptDecryptFile(readPath, resultPath, -1);
         }
 
         private static void EncryptDecryptFile(string readPath, string resultPath, int direction)
@@ -38,7 +38,7 @@ namespace CustomFramework.MIDALIO2D
 
         public static string Decrypt(string s)
         {
-            return EncryptDecrypt(s, -(1));
+            return EncryptDecrypt(s, -1);
         }
 
         private static string EncryptDecrypt(string s, int dir)
