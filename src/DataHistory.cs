@@ -29,9 +29,9 @@ public class DataHistory<T>
         int min = Mathf.Max(0, _history.Count - num);
         int max = _history.Count;
 
-        for (int i = max, j = min; j < i; j++)
+        for (int i = min; i < max; i++)
         {
-            result.Add(_history[j]);
+            result.Add(_history[i]);
         }
         return result;
     }

@@ -77,8 +77,7 @@ public class GameManager : ASingleton<GameManager>, ISceneLoadable
     {
         for (int i = 0; i < _lateUpdatables.Count; i++)
         {
-            ILateUpdatableGameHandler updatable = _lateUpdatables[i];
-            updatable.LateUpdateGameHandler();
+            _lateUpdatables[i].LateUpdateGameHandler();
         }
     }
 

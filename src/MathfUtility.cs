@@ -17,8 +17,7 @@ public static class MathfUtility
     /// </summary>
     public static float Discretize(float value, float range)
     {
-        float tmp = Mathf.RoundToInt(value * range);
-        return tmp / range;
+        return Mathf.RoundToInt(value * range) / range;
     }
 
     /// <summary>

@@ -166,9 +166,9 @@ public static class UnityExtensions
     public static T GetComponentHereOrInParent<T>(this GameObject gameObject) where T : Component
     {
         var res = gameObject.GetComponent<T>();
-        // The cast through object uses Unity's null check, which also treats destroyed components
-        // as missing. Only the direct parent is searched.
-        if (!(Object)(object) res && gameObject.transform.parent)
+        // Unity's null check also treats destroyed components as missing. Only the direct parent is
+        // searched.
+        if (!res && gameObject.transform.parent)
             res = gameObject.transform.parent.GetComponent<T>();
         return res;
     }

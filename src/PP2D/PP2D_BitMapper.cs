@@ -144,40 +144,32 @@ namespace PP2D {
         }
 
         private bool CheckDown(PP2D_TileMap2D<T> map, PP2D_Vec2i tileId, System.Predicate<T> predicate) {
-            bool result = CheckTile(map, tileId, PP2D_Vec2i.Down, predicate);
-            return result;
+            return CheckTile(map, tileId, PP2D_Vec2i.Down, predicate);
         }
 
         private bool CheckUp(PP2D_TileMap2D<T> map, PP2D_Vec2i tileId, System.Predicate<T> predicate) {
-            bool result = CheckTile(map, tileId, PP2D_Vec2i.Up, predicate);
-            return result;
+            return CheckTile(map, tileId, PP2D_Vec2i.Up, predicate);
         }
         private bool CheckLeft(PP2D_TileMap2D<T> map, PP2D_Vec2i tileId, System.Predicate<T> predicate) {
-            bool result = CheckTile(map, tileId, PP2D_Vec2i.Left, predicate);
-            return result;
+            return CheckTile(map, tileId, PP2D_Vec2i.Left, predicate);
         }
 
         private bool CheckRight(PP2D_TileMap2D<T> map, PP2D_Vec2i tileId, System.Predicate<T> predicate) {
-            bool result = CheckTile(map, tileId, PP2D_Vec2i.Right, predicate);
-            return result;
+            return CheckTile(map, tileId, PP2D_Vec2i.Right, predicate);
         }
 
         private bool CheckRightUp(PP2D_TileMap2D<T> map, PP2D_Vec2i tileId, System.Predicate<T> predicate) {
-            bool result = CheckTile(map, tileId, PP2D_Vec2i.UpRight, predicate);
-            return result;
+            return CheckTile(map, tileId, PP2D_Vec2i.UpRight, predicate);
         }
         private bool CheckUpLeft(PP2D_TileMap2D<T> map, PP2D_Vec2i tileId, System.Predicate<T> predicate) {
-            bool result = CheckTile(map, tileId, PP2D_Vec2i.UpLeft, predicate);
-            return result;
+            return CheckTile(map, tileId, PP2D_Vec2i.UpLeft, predicate);
         }
 
         private bool CheckLeftDown(PP2D_TileMap2D<T> map, PP2D_Vec2i tileId, System.Predicate<T> predicate) {
-            bool result = CheckTile(map, tileId, PP2D_Vec2i.DownLeft, predicate);
-            return result;
+            return CheckTile(map, tileId, PP2D_Vec2i.DownLeft, predicate);
         }
         private bool CheckDownRight(PP2D_TileMap2D<T> map, PP2D_Vec2i tileId, System.Predicate<T> predicate) {
-            bool result = CheckTile(map, tileId, PP2D_Vec2i.DownRight, predicate);
-            return result;
+            return CheckTile(map, tileId, PP2D_Vec2i.DownRight, predicate);
         }
 
 

@@ -28,8 +28,7 @@ namespace PP2D {
         }
 
         public bool HasTileAt(PP2D_Vec2i coord) {
-            T result = GetTileAt(coord);
-            return result != null;
+            return GetTileAt(coord) != null;
         }
 
         /// <summary>

@@ -20,8 +20,7 @@ namespace PP2D {
                 offsetToCenter = Vector2.zero;
             }
 
-            Vector2 pixelSnapped = RoundToNearestVector2f(pos - (offsetToCenter * 0.5f), pixelsPerUnit) + (offsetToCenter * 0.5f);
-            return pixelSnapped;
+            return RoundToNearestVector2f(pos - (offsetToCenter * 0.5f), pixelsPerUnit) + (offsetToCenter * 0.5f);
         }
 
         public static Vector2 RoundToNearestVector2f(Vector2 input, float division) {

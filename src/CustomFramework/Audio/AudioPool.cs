@@ -84,7 +84,7 @@ namespace CustomFramework.Audio
 
             // Sounds that follow a parent are not reparented; only loose sounds go under the
             // shared root.
-            if (manAudio.transform.parent == null) manAudio.transform.SetParent(AudioPool._audioRoot);
+            if (manAudio.transform.parent == null) manAudio.transform.SetParent(_audioRoot);
 
             return manAudio;
         }

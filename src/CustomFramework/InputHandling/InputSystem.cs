@@ -132,7 +132,7 @@ namespace CustomFramework.InputHandling
             string[] stringLines = File.ReadAllLines(filePath);
 
             MIDALIO2D_Reader reader = new MIDALIO2D_Reader(true);
-            System.Collections.Generic.Dictionary<string, List<MIDALIO2D_Data>> inputData = reader.ParseFromCollection(stringLines, new MIDALIO2D_Reader.ContextInfo(filePath));
+            Dictionary<string, List<MIDALIO2D_Data>> inputData = reader.ParseFromCollection(stringLines, new MIDALIO2D_Reader.ContextInfo(filePath));
 
             ParsedInputEntry mainKey = null;
             ParsedInputEntry modifierKey = null;

@@ -13,7 +13,7 @@ namespace CustomFramework.MIDALIO2D
 
         }
 
-        public void WriteToFile(string fullFilePath, System.Collections.Generic.ICollection<MIDALIO2D_Data> data)
+        public void WriteToFile(string fullFilePath, ICollection<MIDALIO2D_Data> data)
         {
             List<string> lines = new List<string>();
             foreach (MIDALIO2D_Data item in data)
