@@ -60,13 +60,13 @@ public static class ColorUtil
         float bb = c0.b - c1.b;
         float aa = (c0.a - c1.a);
 
-        float sqrtSum = rr*rr + gg*gg + bb*bb;
+        float squaredSum = rr*rr + gg*gg + bb*bb;
         
         if (alpha)
         {
-            sqrtSum += aa*aa;
+            squaredSum += aa*aa;
         }
         
-        return sqrtSum;
+        return squaredSum;
     }
 }

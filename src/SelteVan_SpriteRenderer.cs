@@ -29,8 +29,8 @@ public class SelteVan_SpriteRenderer : MonoBehaviour {
     /// </summary>
     private static Color ClearColor => new Color(1f, 1f, 1f, 0f);
     
-    private static readonly int OVERRIDE_COLOR_NAME = Shader.PropertyToID("_OverrideColor");
-    private static readonly int OUTLINE_COLOR_NAME     = Shader.PropertyToID("_OutlineColor");
+    private static readonly int OVERRIDE_COLOR_ID = Shader.PropertyToID("_OverrideColor");
+    private static readonly int OUTLINE_COLOR_ID     = Shader.PropertyToID("_OutlineColor");
 
 
 
@@ -156,8 +156,8 @@ public class SelteVan_SpriteRenderer : MonoBehaviour {
                 _propBlock.SetVector("_WaterPosData", Vector4.zero);
             }
 
-            _propBlock.SetColor(OVERRIDE_COLOR_NAME, overrideColor);
-            _propBlock.SetColor(OUTLINE_COLOR_NAME, outlineColor);
+            _propBlock.SetColor(OVERRIDE_COLOR_ID, overrideColor);
+            _propBlock.SetColor(OUTLINE_COLOR_ID, outlineColor);
 
             sr.SetPropertyBlock(_propBlock);
         }

@@ -111,16 +111,16 @@ public static class UnityExtensions
                 continue;
             Bounds b = ren[i].bounds;
             // Only x and y are used, so z is dropped for a flat rect.
-            Vector3 center = b.min;
-            Vector3 extends = b.max;
-            if (center.x < outMin.x)
-                outMin.x = center.x;
-            if (center.y < outMin.y)
-                outMin.y = center.y;
-            if (extends.x > outMax.x)
-                outMax.x = extends.x;
-            if (extends.y > outMax.y)
-                outMax.y = extends.y;
+            Vector3 min = b.min;
+            Vector3 max = b.max;
+            if (min.x < outMin.x)
+                outMin.x = min.x;
+            if (min.y < outMin.y)
+                outMin.y = min.y;
+            if (max.x > outMax.x)
+                outMax.x = max.x;
+            if (max.y > outMax.y)
+                outMax.y = max.y;
         }
         return Rect.MinMaxRect(outMin.x, outMin.y, outMax.x, outMax.y);
     }

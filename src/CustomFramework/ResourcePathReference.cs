@@ -37,9 +37,9 @@ namespace CustomFramework {
             resourcePath = "";
 
             globalPath = AssetDatabase.GetAssetPath(obj);
-            int exStardex = globalPath.IndexOf("Resources/");
-            if (exStardex >= 0) {
-                resourcePath = System.IO.Path.ChangeExtension(globalPath.Substring(exStardex + "Resources/".Length), null);
+            int resourcesIndex = globalPath.IndexOf("Resources/");
+            if (resourcesIndex >= 0) {
+                resourcePath = System.IO.Path.ChangeExtension(globalPath.Substring(resourcesIndex + "Resources/".Length), null);
             }
 #endif
         }

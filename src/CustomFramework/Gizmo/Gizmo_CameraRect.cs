@@ -21,16 +21,16 @@ namespace CustomFramework.Gizmo
             float width = ratio * _cameraHeight;
 
             Vector3 pos = transform.position;
-            Vector3 minMinPos = pos + new Vector3(-width, _cameraHeight, 0);
-            Vector3 maxMinPos = pos + new Vector3(width, _cameraHeight, 0);
-            Vector3 maxMaxPos = pos + new Vector3(width, -_cameraHeight, 0);
-            Vector3 minMaxPos = pos + new Vector3(-width, -_cameraHeight, 0);
+            Vector3 topLeftPos = pos + new Vector3(-width, _cameraHeight, 0);
+            Vector3 topRightPos = pos + new Vector3(width, _cameraHeight, 0);
+            Vector3 bottomRightPos = pos + new Vector3(width, -_cameraHeight, 0);
+            Vector3 bottomLeftPos = pos + new Vector3(-width, -_cameraHeight, 0);
 
             Gizmos.color = _cameraColor;
-            Gizmos.DrawLine(minMinPos, maxMinPos);
-            Gizmos.DrawLine(maxMinPos, maxMaxPos);
-            Gizmos.DrawLine(maxMaxPos, minMaxPos);
-            Gizmos.DrawLine(minMaxPos, minMinPos);
+            Gizmos.DrawLine(topLeftPos, topRightPos);
+            Gizmos.DrawLine(topRightPos, bottomRightPos);
+            Gizmos.DrawLine(bottomRightPos, bottomLeftPos);
+            Gizmos.DrawLine(bottomLeftPos, topLeftPos);
         }
     }
 }
