@@ -51,7 +51,6 @@ public class CamToTexture : MonoBehaviour
             // points at a destroyed texture.
             _cam.targetTexture = null;
             _renderTexture.Release();
-            _renderTexture.Release();
             // Destroy is refused in edit mode, where this component also runs.
             if (Application.isPlaying) Destroy(_renderTexture);
             else DestroyImmediate(_renderTexture);
